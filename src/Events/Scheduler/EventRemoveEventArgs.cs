@@ -1,0 +1,16 @@
+using DayPilot.Json;
+
+namespace DayPilot.Web.Ui.Events.Scheduler
+{
+    public class EventRemoveEventArgs : DayPilotEventArgs
+    {
+        public EventRemoveEventArgs(JsonData parameters, JsonData data)
+        {
+            Data = data;
+            // The removed event is read from the "e" member of the parameters.
+            Event = EventData.FromJson(parameters["e"]);
+        }
+
+        public EventData Event { get; private set; }
+    }
+}
