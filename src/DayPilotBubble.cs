@@ -496,7 +496,7 @@ namespace DayPilot.Web.Ui {
                 writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor, ColorTranslator.ToHtml(BackColor));
 
                 if (UseBorder) {
-                    writer.AddStyleAttribute(HtmlTextWriterStyle.Border, String.Format("1px solid {0}", ColorTranslator.ToHtml(BorderColor)));
+                    writer.AddStyleAttribute("border", String.Format("1px solid {0}", ColorTranslator.ToHtml(BorderColor)));
                 }
                 writer.AddStyleAttribute(HtmlTextWriterStyle.Padding, "4px");
                 writer.AddStyleAttribute(HtmlTextWriterStyle.Cursor, "default");

@@ -27,6 +27,16 @@ using DayPilot.Web.Ui.Export;
 using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using CommandEventArgs = DayPilot.Web.Ui.Events.CommandEventArgs;
 using CommandEventHandler = DayPilot.Web.Ui.Events.CommandEventHandler;
+using BeforeCellRenderEventHandler = DayPilot.Web.Ui.Events.Month.BeforeCellRenderEventHandler;
+using BeforeCellRenderEventArgs = DayPilot.Web.Ui.Events.Month.BeforeCellRenderEventArgs;
+using BeforeHeaderRenderEventHandler = DayPilot.Web.Ui.Events.Month.BeforeHeaderRenderEventHandler;
+using BeforeHeaderRenderEventArgs = DayPilot.Web.Ui.Events.Month.BeforeHeaderRenderEventArgs;
+using HeaderClickEventHandler = DayPilot.Web.Ui.Events.Month.HeaderClickEventHandler;
+using HeaderClickEventArgs = DayPilot.Web.Ui.Events.Month.HeaderClickEventArgs;
+using TimeRangeDoubleClickEventHandler = DayPilot.Web.Ui.Events.Month.TimeRangeDoubleClickEventHandler;
+using TimeRangeDoubleClickEventArgs = DayPilot.Web.Ui.Events.Month.TimeRangeDoubleClickEventArgs;
+using TimeRangeMenuClickEventHandler = DayPilot.Web.Ui.Events.Month.TimeRangeMenuClickEventHandler;
+using TimeRangeMenuClickEventArgs = DayPilot.Web.Ui.Events.Month.TimeRangeMenuClickEventArgs;
 
 [assembly: TagPrefix("DayPilot", "DayPilot")]
 
@@ -2179,6 +2189,7 @@ namespace DayPilot.Web.Ui
                                 var rev = RecurEvent.FromRule(args.Rule, e.Start, e.End, e.Value, e);
                                 rev.FirstDayOfWeek = ResolvedWeekStart;
                                 recurEvs.Add(rev);
+                                continue;
                             }
                         }
                     }

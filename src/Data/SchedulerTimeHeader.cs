@@ -6,6 +6,7 @@ using DayPilot.Web.Ui.Events;
 using DayPilot.Web.Ui.Events.Scheduler;
 using DayPilot.Utils;
 using DayPilot.Web.Ui.Json;
+using ViewType = DayPilot.Web.Ui.Enums.Scheduler.ViewTypeEnum;
 
 namespace DayPilot.Web.Ui.Data
 {
@@ -66,7 +67,7 @@ namespace DayPilot.Web.Ui.Data
                 case GroupByEnum.Year:
                     seg = _scheduler.Calendar.AddYears(from, 1);
                     // Resets to January 1 of the following year in the scheduler's calendar.
-                    seg = new DateTime(seg.Year, 1, 1, _scheduler.Calendar);
+                    seg = new DateTime(_scheduler.Calendar.GetYear(seg), 1, 1, _scheduler.Calendar);
                     while ((seg - from).TotalMinutes % _scheduler.CellDuration != 0)
                         seg = _scheduler.Calendar.AddHours(seg, 1);
                     break;

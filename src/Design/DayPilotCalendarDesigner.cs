@@ -428,6 +428,7 @@ namespace DayPilot.Web.Ui.Design
 
 
             output.AddAttribute("width", width.ToString(new CultureInfo("en-us")) + "%");
+            output.AddAttribute("colspan", c.getChildrenCount(HeaderLevels).ToString());
             output.AddAttribute("dpVal", c.Value);
             
             output.AddAttribute("dpName", c.Name);
@@ -544,7 +545,7 @@ namespace DayPilot.Web.Ui.Design
         {
             days = new List<Day>();
 
-            if (ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Auto || ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Day || ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Week || ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.WorkWeek)
+            if (ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Days || ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Day || ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Week || ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.WorkWeek)
             {
                 // EndDate is inclusive, so a span of 6 days yields 7 columns. The cast drops a
                 // partial day, so a span of 6.5 days also yields 7.
@@ -581,7 +582,7 @@ namespace DayPilot.Web.Ui.Design
             }
             else
             {
-                // Only the auto, day, week, work week and resources views can be previewed.
+                // Only the days, day, week, work week and resources views can be previewed.
                 throw new ArgumentException("Unexpected ViewType.");
             }
         }
@@ -617,7 +618,7 @@ namespace DayPilot.Web.Ui.Design
             {
                 for (int i = 0; i < HeaderLevels; i++)
                 {
-                    designRenderDayHeaderTr(output, i);
+                    designRenderDayHeaderTr(output, i + 1);
                 }
 
                 if (ShowAllDayEvents)

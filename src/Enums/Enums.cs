@@ -111,4 +111,38 @@ namespace DayPilot.Web.Ui.Enums {
         Center
     }
 
+    /// <summary>
+    /// How the client redraws after a callback. Auto becomes Full or Incremental by comparing hashes.
+    /// </summary>
+    public enum CallBackUpdateType {
+        None,
+        Full,
+        Auto,
+        Incremental
+    }
+
+    public enum EventClickHandlingEnum {
+        JavaScript,
+        PostBack,
+        CallBack,
+        Select,
+        Disabled
+    }
+
+    public enum EventRightClickHandlingEnum {
+        ContextMenu,
+        JavaScript,
+        PostBack,
+        CallBack,
+        Disabled
+    }
+
+    /// <summary>
+    /// Whether the event text floats over the time labels or stays below them.
+    /// </summary>
+    public enum Layer {
+        Floats,
+        Bottom
+    }
+
 }

@@ -112,7 +112,7 @@ namespace DayPilot.Web.Ui.Events {
         /// <summary>
         /// Asynchronous callback: Event.Data is available.
         /// </summary>
-        CallBack,
+        Callback,
         /// <summary>
         /// Free callback: Event.Data is available; use e.g. Scheduler.Notify().
         /// </summary>

@@ -298,8 +298,8 @@ namespace DayPilot.Web.Ui.Export
         {
             int verticalMargin = 2;
 
-            int start = _calendar.ViewType == ViewTypeEnum.Day ? column : GetStartColumn(column, level);
-            int end = _calendar.ViewType == ViewTypeEnum.Day ? column : GetEndColumn(column, level);
+            int start = _calendar.ViewType != ViewTypeEnum.Resources ? column : GetStartColumn(column, level);
+            int end = _calendar.ViewType != ViewTypeEnum.Resources ? column : GetEndColumn(column, level);
 
             int firstHeight = _calendar.HourWidth;
             int currentHeight = _calendar.HeaderHeight + 1;
@@ -428,7 +428,7 @@ namespace DayPilot.Web.Ui.Export
             if (_calendar.ShowHeader)
             {
 
-                if (_calendar.ViewType == ViewTypeEnum.Day)
+                if (_calendar.ViewType != ViewTypeEnum.Resources)
                 {
 
                     for (int d = 0; d < _days.Count; d++)
