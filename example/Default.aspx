@@ -21,6 +21,7 @@
         EventClickHandling="Select" EventSelectHandling="CallBack" EventDoubleClickHandling="PostBack"
         EventMoveHandling="CallBack" EventResizeHandling="CallBack" TimeRangeSelectedHandling="CallBack"
         TimeRangeDoubleClickHandling="CallBack" HeaderClickHandling="CallBack"
+        RecurrentEventImage="~/recurring.svg" RecurrentEventExceptionImage="~/recurring-exception.svg"
         AutoRefreshEnabled="true" AutoRefreshInterval="60" Width="100%"
         OnEventClick="DayPilotMonth1_EventClick" OnEventDoubleClick="DayPilotMonth1_EventDoubleClick"
         OnEventRightClick="DayPilotMonth1_EventRightClick" OnEventSelect="DayPilotMonth1_EventSelect"

@@ -1849,7 +1849,7 @@ namespace DayPilot.Web.Ui
 
             if (e.Recurrent)
             {
-                string src = e.RecurrentException ? ResolveUrl(RecurrentEventExceptionImage) : ResolveUrl(RecurrentEventImage);
+                string src = e.RecurrentException ? ResolveUrlSafe(RecurrentEventExceptionImage) : ResolveUrlSafe(RecurrentEventImage);
                 args.InnerHTML = String.Format("<img src='{0}' /> {1}", src, args.InnerHTML);
             }
 

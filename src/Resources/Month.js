@@ -176,6 +176,7 @@ var DayPilot = window.DayPilot || {};
         div.style.left = "0px";
         div.style.right = "0px";
         div.style.top = "0px";
+        div.style.pointerEvents = "none";
         if (!this.cssOnly) {
             div.style.padding = "4px";
             div.style.backgroundColor = "#FFFFE1";
@@ -184,8 +185,6 @@ var DayPilot = window.DayPilot || {};
             div.style.fontSize = this.eventFontSize;
         }
         this.main.appendChild(div);
-        DayPilot.re(div, "mousedown", function(ev) { ev.stopPropagation(); });
-        DayPilot.re(div, "click", function() { if (div.parentNode) { div.parentNode.removeChild(div); } });
         window.setTimeout(function() { if (div.parentNode) { div.parentNode.removeChild(div); } }, 5000);
     };
 
