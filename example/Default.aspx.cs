@@ -190,7 +190,8 @@ public partial class ExamplePage : Page
 
     protected void DayPilotMonth1_BeforeHeaderRender(object sender, Month.BeforeHeaderRenderEventArgs e)
     {
-        e.InnerHTML = "<b>" + e.InnerHTML + "</b>";
+        if (e.DayOfWeek == DayOfWeek.Saturday || e.DayOfWeek == DayOfWeek.Sunday)
+            e.BackgroundColor = "#F0D890";
     }
 
     protected void Bubble1_RenderEventBubble(object sender, RenderEventBubbleEventArgs e)

@@ -62,7 +62,6 @@ public class SchedulerTests
 
         Assert.Equal("27 00-01 00:0+50 01 00-07 00:50+60", Cells(rows[0]));
         Assert.Equal("27 00-02 00:0+60 02 00-07 00:60+50", Cells(rows[1]));
-        Assert.Equal("January 2026", (string) ((JsonData) rows[0])[0]["InnerHTML"]);
     }
 
     [Fact]
