@@ -34,7 +34,7 @@ public class MonthTests
 
         public override string GetHttpVerbName() { return "POST"; }
         public override byte[] GetPreloadedEntityBody() { return _body; }
-        public override bool IsEntireEntityBodyPreloaded() { return true; }
+        public override bool IsEntireEntityBodyIsPreloaded() { return true; }
 
         public override string GetKnownRequestHeader(int index)
         {
