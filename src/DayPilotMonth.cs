@@ -2187,7 +2187,6 @@ namespace DayPilot.Web.Ui
                             if (args.Rule != null)
                             {
                                 var rev = RecurEvent.FromRule(args.Rule, e.Start, e.End, e.Value, e);
-                                rev.FirstDayOfWeek = ResolvedWeekStart;
                                 recurEvs.Add(rev);
                                 continue;
                             }
@@ -2221,6 +2220,7 @@ namespace DayPilot.Web.Ui
 
                 foreach (RecurEvent rev in recurEvs)
                 {
+                    rev.FirstDayOfWeek = ResolvedWeekStart;
                     foreach (RecurEx ex in recurEx)
                     {
                         rev.AddRecurexSilent(ex);
