@@ -42,5 +42,19 @@ nginx -c "$run/nginx.conf" -p "$run" &
 web=$!
 trap 'kill $web $fcgi 2>/dev/null; wait 2>/dev/null; rm -rf "$run"' EXIT INT TERM
 
-echo "Serving the example at http://127.0.0.1:$PORT/Default.aspx (Ctrl+C stops)"
+url="http://127.0.0.1:$PORT/Default.aspx"
+html=""
+for _ in $(seq 1 120); do
+  html=$(curl -sf "$url") && break
+  sleep 1
+done
+# Under Mono, the first LosFormatter(true, key) call (the month's VsUpdate) replaces the
+# application's validation key, which breaks pages rendered before it; one month callback at
+# start does that before any user's page is rendered.
+field() { printf '%s' "$html" | grep -o "id=\"$1\" value=\"[^\"]*\"" | sed 's/.*value="//;s/"$//'; }
+curl -sf -o /dev/null "$url" --data-urlencode "__VIEWSTATE=$(field __VIEWSTATE)" \
+  --data-urlencode "__EVENTVALIDATION=$(field __EVENTVALIDATION)" --data-urlencode "__CALLBACKID=DayPilotMonth1" \
+  --data-urlencode '__CALLBACKPARAM=JSON{"action":"Command","parameters":{"command":"refresh"},"data":null,"header":{"startDate":"2000-01-01T00:00:00","selected":[],"clientState":{},"hashes":{}}}' || true
+
+echo "Serving the example at $url (Ctrl+C stops)"
 wait $web

@@ -3,8 +3,8 @@ using System.Collections;
 namespace DayPilot.Web.Ui
 {
     /// <summary>
-    /// The items of a DayPilotMenu. The page parser adds the MenuItem tags through IList.Add; the
-    /// typed indexer tells it which child type the collection holds.
+    /// The items of a DayPilotMenu. The code compiled from a page calls Add for each MenuItem tag;
+    /// the typed indexer tells the parser which child type the collection holds.
     /// </summary>
     public class MenuItemCollection : CollectionBase
     {
