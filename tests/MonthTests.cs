@@ -48,7 +48,7 @@ public class MonthTests
     private const string Page = "<%@ Page Language=\"C#\" %><%@ Register TagPrefix=\"DayPilot\" Namespace=\"DayPilot.Web.Ui\" Assembly=\"DayPilot\" %>"
         + "<script runat=\"server\">void Page_Load(object s, EventArgs a) {"
         + " var t = new System.Data.DataTable(); t.Columns.Add(\"id\"); t.Columns.Add(\"start\", typeof(DateTime)); t.Columns.Add(\"end\", typeof(DateTime)); t.Columns.Add(\"name\");"
-        + " t.Rows.Add(\"1\", new DateTime(2024, 3, 4, 10, 0, 0), new DateTime(2024, 3, 4, 12, 0, 0), \"Meeting\"); m.DataSource = t; m.DataBind();"
+        + " t.Rows.Add(\"1\", new DateTime(2024, 3, 4, 10, 0, 0), new DateTime(2024, 3, 4, 12, 0, 0), \"Meeting\"); if (!IsPostBack) m.StartDate = new DateTime(2024, 3, 1); m.DataSource = t; m.DataBind();"
         + " m.EventClick += (o, e) => Log(\"click \" + e.Event.Value + \" \" + e.Event.Tag[\"id\"]);"
         + " m.EventDoubleClick += (o, e) => Log(\"dblclick \" + e.Event.Text);"
         + " m.EventRightClick += (o, e) => Log(\"right \" + e.Value + \" \" + e.Start.ToString(\"s\"));"
@@ -62,7 +62,7 @@ public class MonthTests
         + " m.HeaderClick += (o, e) => Log(\"header \" + e.DayOfWeek);"
         + " m.Command += (o, e) => { if (e.Command == \"next\") m.StartDate = m.StartDate.AddMonths(1); Log(\"command \" + e.Command); };"
         + "} void Log(string text) { log.Text = text; m.UpdateWithMessage(text); }</script>"
-        + "<form runat=\"server\"><asp:Label ID=\"log\" runat=\"server\" /><DayPilot:DayPilotMonth ID=\"m\" runat=\"server\" StartDate=\"2024-03-01\""
+        + "<form runat=\"server\"><asp:Label ID=\"log\" runat=\"server\" /><DayPilot:DayPilotMonth ID=\"m\" runat=\"server\""
         + " DataStartField=\"start\" DataEndField=\"end\" DataTextField=\"name\" DataValueField=\"id\" DataTagFields=\"id\" /></form>";
 
     private static readonly Lazy<MonthHost> Host = new Lazy<MonthHost>(() =>

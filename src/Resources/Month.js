@@ -51,8 +51,9 @@ var DayPilot = window.DayPilot || {};
     DayPilot.Month.callBackResult = function(result, ctx) {
         ctx._onResult(result);
     };
+    // an exception thrown by a handler; CallBackErrorJavaScript reads the text after "$$$"
     DayPilot.Month.callBackError = function(result, ctx) {
-        ctx._onError(result);
+        ctx._onError("$$$" + result);
     };
 
     var M = DayPilot.Month.prototype;
