@@ -125,27 +125,10 @@ namespace DayPilot.Web.Ui
         {
             get
             {
-                switch (WeekStarts)
-                {
-                    case WeekStartsEnum.Sunday:
-                        return DayOfWeek.Sunday;
-                    case WeekStartsEnum.Monday:
-                        return DayOfWeek.Monday;
-                    case WeekStartsEnum.Tuesday:
-                        return DayOfWeek.Tuesday;
-                    case WeekStartsEnum.Wednesday:
-                        return DayOfWeek.Wednesday;
-                    case WeekStartsEnum.Thursday:
-                        return DayOfWeek.Thursday;
-                    case WeekStartsEnum.Friday:
-                        return DayOfWeek.Friday;
-                    case WeekStartsEnum.Saturday:
-                        return DayOfWeek.Saturday;
-                    case WeekStartsEnum.Auto:
-                        return Thread.CurrentThread.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
-                    default:
-                        throw new ArgumentOutOfRangeException();
-                }
+                // Sunday to Saturday have the values of DayOfWeek (see WeekStartsEnum).
+                if (WeekStarts == WeekStartsEnum.Auto)
+                    return Thread.CurrentThread.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+                return (DayOfWeek) WeekStarts;
             }
         }
 
