@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 
 namespace DayPilot.Json
@@ -25,8 +26,7 @@ namespace DayPilot.Json
     {
         private JsonType type;
         private object value;
-        private List<string> keys;
-        private Dictionary<string, JsonData> members;
+        private OrderedDictionary members;
         private List<JsonData> items;
 
         public JsonData()
@@ -43,23 +43,18 @@ namespace DayPilot.Json
         {
             get
             {
-                if (type != JsonType.Object)
-                    return null;
-                JsonData result;
-                return members.TryGetValue(key, out result) ? result : null;
+                return type == JsonType.Object ? (JsonData) members[key] : null;
             }
             set
             {
                 SetJsonType(JsonType.Object);
-                if (!members.ContainsKey(key))
-                    keys.Add(key);
                 members[key] = value ?? new JsonData();
             }
         }
 
         public JsonData this[int index]
         {
-            get { return type == JsonType.Array ? items[index] : members[keys[index]]; }
+            get { return type == JsonType.Array ? items[index] : (JsonData) members[index]; }
             set
             {
                 SetJsonType(JsonType.Array);
@@ -76,7 +71,7 @@ namespace DayPilot.Json
                     case JsonType.Array:
                         return items.Count;
                     case JsonType.Object:
-                        return keys.Count;
+                        return members.Count;
                     default:
                         return 0;
                 }
@@ -95,7 +90,13 @@ namespace DayPilot.Json
 
         public ICollection Keys
         {
-            get { return type == JsonType.Object ? keys.ToArray() : new string[0]; }
+            get
+            {
+                var keys = new string[Count];
+                if (type == JsonType.Object)
+                    members.Keys.CopyTo(keys, 0);
+                return keys;
+            }
         }
 
         public JsonType GetJsonType()
@@ -109,13 +110,11 @@ namespace DayPilot.Json
                 return;
             type = newType;
             value = null;
-            keys = null;
             members = null;
             items = null;
             if (newType == JsonType.Object)
             {
-                keys = new List<string>();
-                members = new Dictionary<string, JsonData>();
+                members = new OrderedDictionary();
             }
             else if (newType == JsonType.Array)
             {
@@ -135,12 +134,7 @@ namespace DayPilot.Json
             if (type == JsonType.Array)
                 return items.GetEnumerator();
             if (type == JsonType.Object)
-            {
-                var values = new List<JsonData>();
-                foreach (string key in keys)
-                    values.Add(members[key]);
-                return values.GetEnumerator();
-            }
+                return members.Values.GetEnumerator();
             return new JsonData[0].GetEnumerator();
         }
 
@@ -261,13 +255,7 @@ namespace DayPilot.Json
 
         ICollection IDictionary.Values
         {
-            get
-            {
-                var values = new List<JsonData>();
-                foreach (JsonData v in this)
-                    values.Add(v);
-                return values;
-            }
+            get { return type == JsonType.Object ? members.Values : new JsonData[0]; }
         }
 
         void IDictionary.Add(object key, object item)
@@ -277,22 +265,18 @@ namespace DayPilot.Json
 
         bool IDictionary.Contains(object key)
         {
-            return type == JsonType.Object && members.ContainsKey((string) key);
+            return type == JsonType.Object && members.Contains(key);
         }
 
         void IDictionary.Remove(object key)
         {
-            if (type == JsonType.Object && members.Remove((string) key))
-                keys.Remove((string) key);
+            if (type == JsonType.Object)
+                members.Remove(key);
         }
 
         IDictionaryEnumerator IDictionary.GetEnumerator()
         {
-            var ordered = new List<DictionaryEntry>();
-            if (type == JsonType.Object)
-                foreach (string key in keys)
-                    ordered.Add(new DictionaryEntry(key, members[key]));
-            return new OrderedEnumerator(ordered);
+            return (type == JsonType.Object ? members : new OrderedDictionary()).GetEnumerator();
         }
 
         public void Clear()
@@ -364,47 +348,6 @@ namespace DayPilot.Json
         object ICollection.SyncRoot
         {
             get { return this; }
-        }
-
-        private class OrderedEnumerator : IDictionaryEnumerator
-        {
-            private readonly List<DictionaryEntry> entries;
-            private int position = -1;
-
-            internal OrderedEnumerator(List<DictionaryEntry> entries)
-            {
-                this.entries = entries;
-            }
-
-            public DictionaryEntry Entry
-            {
-                get { return entries[position]; }
-            }
-
-            public object Key
-            {
-                get { return Entry.Key; }
-            }
-
-            public object Value
-            {
-                get { return Entry.Value; }
-            }
-
-            public object Current
-            {
-                get { return Entry; }
-            }
-
-            public bool MoveNext()
-            {
-                return ++position < entries.Count;
-            }
-
-            public void Reset()
-            {
-                position = -1;
-            }
         }
 
         #endregion
