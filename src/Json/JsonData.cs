@@ -92,7 +92,7 @@ namespace DayPilot.Json
         {
             get
             {
-                var keys = new string[Count];
+                var keys = new string[type == JsonType.Object ? members.Count : 0];
                 if (type == JsonType.Object)
                     members.Keys.CopyTo(keys, 0);
                 return keys;
