@@ -2,7 +2,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-    <title>DayPilot example</title>
+    <title>Calendar example</title>
 </head>
 <body style="font-family: Tahoma, sans-serif; font-size: 10pt">
 <form id="form1" runat="server">
