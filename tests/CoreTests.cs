@@ -28,7 +28,16 @@ public class JsonTests
         Assert.True(data["l"].IsArray);
         Assert.Equal(1, (int) data["l"][0]);
         Assert.Equal(new[] { "a", "s", "d", "n", "l" }, data.Keys);
-        Assert.Equal(text.Replace("2.5", (2.5).ToString()), SimpleJsonSerializer.Serialize(data));
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(text, SimpleJsonSerializer.Serialize(data));
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -47,6 +56,9 @@ public class JsonTests
         Assert.Equal("work", tags[0]);
         Assert.Null(tags["owner"]);
         Assert.Throws<ArgumentOutOfRangeException>(() => tags["unknown"]);
+
+        var bound = new TagCollection(new[] { "type", "owner" }, new[] { "work", null });
+        Assert.Null(bound["owner"]);
     }
 
     [Fact]

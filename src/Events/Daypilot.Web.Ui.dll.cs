@@ -84,7 +84,7 @@ namespace DayPilot.Web.Ui.Events
 			if (tags != null)
 			{
 				for (int i = 0; i < tags.Length; i++)
-					List.Add(tags[i]);
+					List.Add(tags[i] ?? Null);
 			}
 		}
 
@@ -92,7 +92,8 @@ namespace DayPilot.Web.Ui.Events
 		{
 			// The comparison is ordinal and case-sensitive, and the first matching name wins when
 			// names repeat.
-			for (int i = 0; i < fields.Length; i++)
+			// With no field names (null tag data) no name is known.
+			for (int i = 0; fields != null && i < fields.Length; i++)
 				if (field == fields[i])
 					return i;
 			return -1;

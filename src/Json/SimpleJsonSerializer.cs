@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using System.Text;
 
 using DayPilot.Json;
@@ -130,17 +131,17 @@ namespace DayPilot.Web.Ui.Json
             }
             else if (obj is int)
             {
-                // Numbers are appended with the current culture, so a double may come out with a
-                // comma decimal separator in some cultures.
-                sb.Append(obj);
+                // Numbers are written in the invariant culture, so a double always has a dot as
+                // its decimal separator.
+                sb.Append(((int) obj).ToString(CultureInfo.InvariantCulture));
             }
             else if (obj is long)
             {
-                sb.Append(obj);
+                sb.Append(((long) obj).ToString(CultureInfo.InvariantCulture));
             }
             else if (obj is double)
             {
-                sb.Append(obj);
+                sb.Append(((double) obj).ToString(CultureInfo.InvariantCulture));
             }
             else if (obj is bool)
             {
