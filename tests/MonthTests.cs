@@ -60,7 +60,8 @@ public class MonthTests
         + " m.TimeRangeDoubleClick += (o, e) => Log(\"rangedbl \" + e.End.ToString(\"s\"));"
         + " m.TimeRangeMenuClick += (o, e) => Log(\"rangemenu \" + e.Command + \" \" + e.Start.ToString(\"s\"));"
         + " m.HeaderClick += (o, e) => Log(\"header \" + e.DayOfWeek);"
-        + " m.Command += (o, e) => { if (e.Command == \"next\") m.StartDate = m.StartDate.AddMonths(1); Log(\"command \" + e.Command); };"
+        + " m.Command += (o, e) => { if (e.Command == \"next\") m.StartDate = m.StartDate.AddMonths(1);"
+        + " if (e.Command == \"select\") m.SelectedEvents = new System.Collections.Generic.List<DayPilot.Web.Ui.Events.Common.EventInfo> { DayPilot.Web.Ui.Events.Common.EventInfo.Create(\"1\") }; Log(\"command \" + e.Command); };"
         + "} void Log(string text) { log.Text = text; m.UpdateWithMessage(text); }</script>"
         + "<form runat=\"server\"><asp:Label ID=\"log\" runat=\"server\" /><DayPilot:DayPilotMonth ID=\"m\" runat=\"server\""
         + " DataStartField=\"start\" DataEndField=\"end\" DataTextField=\"name\" DataValueField=\"id\" DataTagFields=\"id\" /></form>";
@@ -135,6 +136,7 @@ public class MonthTests
     [InlineData("TimeRangeDoubleClick", "{\"start\":\"2024-03-05T00:00:00\",\"end\":\"2024-03-06T00:00:00\"}", "rangedbl 2024-03-06T00:00:00")]
     [InlineData("TimeRangeMenuClick", "{\"selection\":{\"start\":\"2024-03-05T00:00:00\",\"end\":\"2024-03-06T00:00:00\"},\"command\":\"create\"}", "rangemenu create 2024-03-05T00:00:00")]
     [InlineData("HeaderClick", "{\"day\":3}", "header Wednesday")]
+    [InlineData("Command", "{\"command\":\"select\"}", "command select")]
     public void CallbackReachesTheHandlerOfEachAction(string action, string parameters, string reached)
     {
         JsonData answer = Answer(action, parameters);

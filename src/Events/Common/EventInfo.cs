@@ -88,7 +88,8 @@ namespace DayPilot.Web.Ui.Events.Common
             jd["text"] = Text;
             jd["resource"] = ResourceId;
             jd["isAllDay"] = IsAllDay;
-            jd["tag"] = Tag.ToJson();
+            // Create and CreateRecurring set no tags, which are written as null.
+            jd["tag"] = Tag != null ? Tag.ToJson() : null;
             jd["recurrentMasterId"] = RecurrentMasterId;
             return jd;
         }
