@@ -437,12 +437,17 @@ namespace DayPilot.Web.Ui {
             // key, so the file is included once per page.
             ScriptManagerHelper.RegisterClientScriptInclude(this, typeof(DayPilotCalendar), "common.js", GetResourceUrl("Common.js"));
             ScriptManagerHelper.RegisterClientScriptInclude(this, typeof(DayPilotBubble), "bubble.js", GetResourceUrl("Bubble.js"));
-            // The key is built from ClientID, so each bubble on a page gets its own init script.
-            // jsObject must run after the properties are final, which is why it runs in OnLoad.
-            ScriptManagerHelper.RegisterStartupScript(this, typeof(DayPilotBubble), this.ClientID + "_init", jsObject(), false);
             // The result is thrown away. The call is made only for its side effect of making the
             // page emit the client callback script, which the bubble needs to fetch its content.
             this.Page.ClientScript.GetCallbackEventReference(this, null, null, null, null, true);
+        }
+
+        protected override void OnPreRender(EventArgs e) {
+            base.OnPreRender(e);
+            // The key is built from ClientID, so each bubble on a page gets its own init script.
+            // jsObject must run after the properties are final, after the postback event
+            // handlers, which is why it runs in OnPreRender.
+            ScriptManagerHelper.RegisterStartupScript(this, typeof(DayPilotBubble), this.ClientID + "_init", jsObject(), false);
         }
 
         public void RaiseCallbackEvent(string eventArgument) {

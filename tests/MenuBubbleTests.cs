@@ -23,7 +23,7 @@ public class MenuBubbleTests
     }
 
     [Fact]
-    public void MenuDeclaredInMarkupEmitsItsObjectAndItems()
+    public void MenuAndBubbleDeclaredInMarkupEmitTheirScripts()
     {
         string dir = Path.Combine(Path.GetTempPath(), "menutest" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(dir, "bin"));
@@ -31,7 +31,8 @@ public class MenuBubbleTests
             File.Copy(file, Path.Combine(dir, "bin", Path.GetFileName(file)));
         File.WriteAllText(Path.Combine(dir, "menu.aspx"),
             "<%@ Page Language=\"C#\" %><%@ Register TagPrefix=\"DayPilot\" Namespace=\"DayPilot.Web.Ui\" Assembly=\"DayPilot\" %>"
-            + "<form runat=\"server\"><DayPilot:DayPilotMenu ID=\"menu\" runat=\"server\" ClientObjectName=\"dpm\" MenuTitle=\"Ev\">"
+            + "<script runat=\"server\">void Page_LoadComplete(object s, EventArgs a) { bubble.LoadingText = \"Later\"; }</script>"
+            + "<form runat=\"server\"><DayPilot:DayPilotBubble ID=\"bubble\" runat=\"server\" ClientObjectName=\"dpb\" LoadingText=\"Soon\" /><DayPilot:DayPilotMenu ID=\"menu\" runat=\"server\" ClientObjectName=\"dpm\" MenuTitle=\"Ev\">"
             + "<DayPilot:MenuItem Text=\"Delete\" Action=\"CallBack\" Command=\"delete\" />"
             + "<DayPilot:MenuItem Text=\"Show\" JavaScript=\"alert(e.text());\" />"
             + "</DayPilot:DayPilotMenu></form>");
@@ -40,6 +41,7 @@ public class MenuBubbleTests
         string html = host.Get("menu.aspx");
         Directory.Delete(dir, true);
 
+        Assert.Contains("dpb.loadingText = 'Later';", html);
         Assert.Contains("var dpm = new DayPilot.Menu();", html);
         Assert.Contains("dpm.menuTitle = \"Ev\";", html);
         int start = html.IndexOf("dpm.items = ") + "dpm.items = ".Length;
