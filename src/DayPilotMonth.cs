@@ -1624,6 +1624,7 @@ namespace DayPilot.Web.Ui
             Bitmap bitmap = ExportBitmap();
             MemoryStream ms = new MemoryStream();
             bitmap.Save(ms, format);
+            bitmap.Dispose();
             return ms;
         }
 
@@ -2283,7 +2284,14 @@ namespace DayPilot.Web.Ui
                 throw new ArgumentException("Unsupported callback format.");
             }
 
-            ExecuteEventJson(ea.Substring(4));
+            try
+            {
+                ExecuteEventJson(ea.Substring(4));
+            }
+            catch (Exception e)
+            {
+                _callbackException = e;
+            }
         }
 
         public void RaisePostBackEvent(string ea)
