@@ -907,6 +907,7 @@ namespace DayPilot.Web.Ui
             Bitmap bitmap = ExportBitmap();
             MemoryStream ms = new MemoryStream();
             bitmap.Save(ms, format);
+            bitmap.Dispose();
             return ms;
         }
 

@@ -89,7 +89,9 @@ namespace DayPilot.Web.Ui.Export
             if (bgcolor == Color.Empty)
                 bgcolor = Color.White;
 
-            g.FillRectangle(new SolidBrush(bgcolor), x, y, width, _calendar.CellHeight - 1);
+            Brush brush = new SolidBrush(bgcolor);
+            g.FillRectangle(brush, x, y, width, _calendar.CellHeight - 1);
+            brush.Dispose();
 
             Pen pen;
 
@@ -99,8 +101,11 @@ namespace DayPilot.Web.Ui.Export
                 pen = new Pen(_calendar.HourHalfBorderColor);
 
             g.DrawLine(pen, x, y + _calendar.CellHeight - 1, x + width, y + _calendar.CellHeight - 1);
+            pen.Dispose();
 
-            g.DrawLine(new Pen(_calendar.BorderColor, 1), x + width, y, x + width, y + _calendar.CellHeight);
+            Pen borderPen = new Pen(_calendar.BorderColor, 1);
+            g.DrawLine(borderPen, x + width, y, x + width, y + _calendar.CellHeight);
+            borderPen.Dispose();
         }
 
         void DrawCorner(Graphics g)
@@ -532,6 +537,7 @@ namespace DayPilot.Web.Ui.Export
             Rectangle source = new Rectangle(0, _scrollPosition, width, height);
 
             g.DrawImage(scrollArea, 0, headerHeight + 1, source, GraphicsUnit.Pixel);
+            scrollArea.Dispose();
 
 
             // there wil be 1px missing (+1 in cell height) but the output is more correct
@@ -541,6 +547,7 @@ namespace DayPilot.Web.Ui.Export
 
             // border
             g.DrawRectangle(new Pen(_calendar.BorderColor, 1), 0, 0, width - 1, height - 1);
+            g.Dispose();
 
 
 
@@ -781,6 +788,7 @@ namespace DayPilot.Web.Ui.Export
                  DrawRowHeader(g, row, row + VisibleStart.Hour);
 
             DrawEvents(g);
+            g.Dispose();
 
             return scrollBitmap;
         }

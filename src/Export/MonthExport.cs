@@ -197,6 +197,7 @@ namespace DayPilot.Web.Ui.Export
                     int x = GetCellStart(date);
                     int y = GetRowTop(index);
                     g.DrawImage(cellImage, x, y);
+                    cellImage.Dispose();
 
                     index ++;
                 }
@@ -223,7 +224,7 @@ namespace DayPilot.Web.Ui.Export
             Brush b = new SolidBrush(_calendar.EventFontColor);
             Rectangle r = new Rectangle(textRect.Location, textRect.Size);
             StringFormat sf = new StringFormat();
-            Font font = FontSizeParser.Parse(_calendar.EventTimeFontFamily, _calendar.EventTimeFontSize);
+            Font font = FontSizeParser.Parse(_calendar.EventFontFamily, _calendar.EventFontSize);
             
             if (_calendar.EventTextAlignment == TextAlignment.Center)
             {
@@ -323,6 +324,7 @@ namespace DayPilot.Web.Ui.Export
             DrawEvents(g);
 
             g.DrawRectangle(new Pen(_calendar.BorderColor, 1), 0, 0, width - 1, height - 1);
+            g.Dispose();
 
             return target;
         }
@@ -371,6 +373,7 @@ namespace DayPilot.Web.Ui.Export
                 g.DrawRectangle(pen, x, y, w, h);
                 lineNo++;
             }
+            g.Dispose();
             return b;
         }
 
