@@ -475,7 +475,7 @@ namespace DayPilot.Web.Ui.Design
 
             IList<Column> columns;
             // Resource headers come from the column tree for this level. Day views get one column
-            // per loaded day, built from that day's name and value.
+            // per loaded day, built from that day's name, value, date and tooltip.
             if (ViewType == DayPilot.Web.Ui.Enums.Calendar.ViewTypeEnum.Resources)
                 columns = Columns.GetColumns(level, false);
             else
@@ -484,7 +484,7 @@ namespace DayPilot.Web.Ui.Design
 
                 foreach (var d in days)
                 {
-                    var c = new Column(d.Name, d.Value);
+                    var c = new Column(d.Name, d.Value) {Date = d.Start, ToolTip = d.ToolTip};
                     columns.Add(c);
                 }
             }
