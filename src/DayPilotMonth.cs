@@ -361,7 +361,7 @@ namespace DayPilot.Web.Ui
         [Description("Header background color.")]
         public Color HeaderBackColor
         {
-            get { return ViewState["HeaderBackColor"] == null ? (Color) ColorTranslator.FromHtml("#ECE9D8") : (Color) ViewState["HeaderBackColor"]; }
+            get { return ViewState["HeaderBackColor"] == null ? ColorTranslator.FromHtml("#ECE9D8") : (Color) ViewState["HeaderBackColor"]; }
             set { ViewState["HeaderBackColor"] = value; }
         }
 
@@ -374,7 +374,7 @@ namespace DayPilot.Web.Ui
         [Description("Background color of Saturday and Sunday.")]
         public Color NonBusinessBackColor
         {
-            get { return ViewState["NonBusinessBackColor"] == null ? (Color) ColorTranslator.FromHtml("#FFF4BC") : (Color) ViewState["NonBusinessBackColor"]; }
+            get { return ViewState["NonBusinessBackColor"] == null ? ColorTranslator.FromHtml("#FFF4BC") : (Color) ViewState["NonBusinessBackColor"]; }
             set { ViewState["NonBusinessBackColor"] = value; }
         }
 
@@ -434,7 +434,7 @@ namespace DayPilot.Web.Ui
         [TypeConverter(typeof (WebColorConverter))]
         public Color CellHeaderFontColor
         {
-            get { return ViewState["CellHeaderFontColor"] == null ? (Color) ColorTranslator.FromHtml("#000000") : (Color) ViewState["CellHeaderFontColor"]; }
+            get { return ViewState["CellHeaderFontColor"] == null ? ColorTranslator.FromHtml("#000000") : (Color) ViewState["CellHeaderFontColor"]; }
             set { ViewState["CellHeaderFontColor"] = value; }
         }
 
@@ -512,7 +512,7 @@ namespace DayPilot.Web.Ui
         [Description("Color of the column header font.")]
         public Color HeaderFontColor
         {
-            get { return ViewState["HeaderFontColor"] == null ? (Color) ColorTranslator.FromHtml("#000000") : (Color) ViewState["HeaderFontColor"]; }
+            get { return ViewState["HeaderFontColor"] == null ? ColorTranslator.FromHtml("#000000") : (Color) ViewState["HeaderFontColor"]; }
             set { ViewState["HeaderFontColor"] = value; }
         }
 
