@@ -310,10 +310,9 @@ namespace DayPilot.Web.Ui.Design
         {
             foreach (var d in days)
             {
-                var dateStart = d.Start;
                 // Combines the column's date with the slot's hour and minute, with seconds set to
                 // zero.
-                var date = new DateTime(dateStart.Year, d.Start.Month, d.Start.Day, hour.Hour, hour.Minute, 0);
+                var date = new DateTime(d.Start.Year, d.Start.Month, d.Start.Day, hour.Hour, hour.Minute, 0);
 
                 // Every column except the last draws the grid's vertical separator.
                 var rightBorder = days.IndexOf(d) != days.Count - 1;
@@ -833,7 +832,7 @@ namespace DayPilot.Web.Ui.Design
             output.RenderEndTag();
         }
 
-        private void renderHourTr(HtmlTextWriter output, DateTime i)
+        private void renderHourTr(HtmlTextWriter output, DateTime hour)
         {
             // Writes one row per hour with height CellHeight * 60 / CellDuration, so 20px cells of
             // 30 minutes give 40px. The inner div is 1px shorter to leave room for its bottom
@@ -864,16 +863,16 @@ namespace DayPilot.Web.Ui.Design
 
             output.RenderBeginTag(HtmlTextWriterTag.Div);
 
-            int printHour = i.Hour;
+            int printHour = hour.Hour;
             
             // True for hours 0 through 11.
-            bool am = (i.Hour / 12 == 0);
+            bool am = (hour.Hour / 12 == 0);
 
             // Twelve-hour display maps 0 to 12 and 13 to 1: hour 0 prints as 12 AM and hour 13 as
             // 1 PM.
             if (Hour.DetectTimeFormat(TimeFormat) == TimeFormat.Clock12Hours)
             {
-                printHour = i.Hour % 12;
+                printHour = hour.Hour % 12;
                 if (printHour == 0)
 					printHour = 12;
             }
