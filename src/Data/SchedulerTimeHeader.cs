@@ -181,7 +181,7 @@ namespace DayPilot.Web.Ui.Data
 
         private TimeHeaderRow PrepareGroupline(int level)
         {
-            var timeline = new TimeHeaderRow();
+            var groupline = new TimeHeaderRow();
 
             GroupByEnum cellGroupBy = _scheduler.TimeHeaders[level].GroupBy;
 
@@ -206,14 +206,12 @@ namespace DayPilot.Web.Ui.Data
                     continue;
                 }
 
-                TimeHeaderCell t = new TimeHeaderCell(_scheduler, seg, currentSegmentEnd);
+                TimeHeaderCell cell = new TimeHeaderCell(_scheduler, seg, currentSegmentEnd);
 
-                t.Level = level;
-                t.IsColGroup = true;
-                t.BackColor = System.Drawing.ColorTranslator.ToHtml(_scheduler.HourNameBackColor);
-                t.ToolTip = String.Empty;
-                
-                TimeHeaderCell cell = t;
+                cell.Level = level;
+                cell.IsColGroup = true;
+                cell.BackColor = System.Drawing.ColorTranslator.ToHtml(_scheduler.HourNameBackColor);
+                cell.ToolTip = String.Empty;
 
                 BeforeTimeHeaderRenderEventArgs args = BeforeTimeHeaderRenderEventArgs.FromCell(cell);
 
@@ -228,11 +226,11 @@ namespace DayPilot.Web.Ui.Data
                 cell.Left = left;
                 cell.Width = width;
 
-                timeline.Add(cell);
+                groupline.Add(cell);
 
                 seg = currentSegmentEnd;
             }
-            return timeline;
+            return groupline;
         }
 
         internal void PrepareGrouplines()
@@ -267,43 +265,41 @@ namespace DayPilot.Web.Ui.Data
                 cell.IsColGroup = false;
                 cell.BackColor = System.Drawing.ColorTranslator.ToHtml(_scheduler.HourNameBackColor);
 
-                TimeHeaderCell t = cell;
-
                 // The label depends on cell size: under an hour it is minutes "00"–"59"; under a
                 // day, the hour; under a week, the day of month; otherwise, the ISO week number.
                 if (_scheduler.CellDuration < 60)
                 {
-                    t.InnerHtml = String.Format("{0:00}", start.Minute);
-                    t.ToolTip = start.Minute.ToString("00");
+                    cell.InnerHtml = String.Format("{0:00}", start.Minute);
+                    cell.ToolTip = start.Minute.ToString("00");
                 }
                 else if (_scheduler.CellDuration < 1440)
                 {
-                    t.InnerHtml = TimeFormatter.GetHour(start, _scheduler.TimeFormat, "{0} {1}");
+                    cell.InnerHtml = TimeFormatter.GetHour(start, _scheduler.TimeFormat, "{0} {1}");
                 }
                 else if (_scheduler.CellDuration < 7*24*60)
                 {
-                    t.InnerHtml = _scheduler.Calendar.GetDayOfMonth(start).ToString();  
+                    cell.InnerHtml = _scheduler.Calendar.GetDayOfMonth(start).ToString();  
                 }
                 else
                 {
-                    t.InnerHtml = Week.WeekNrISO8601(start).ToString();
+                    cell.InnerHtml = Week.WeekNrISO8601(start).ToString();
                 }
 
-                if (String.IsNullOrEmpty(t.ToolTip))
+                if (String.IsNullOrEmpty(cell.ToolTip))
                 {
-                    t.ToolTip = t.InnerHtml;
+                    cell.ToolTip = cell.InnerHtml;
                 }
 
 #pragma warning disable 618
-                BeforeTimeHeaderRenderEventArgs args = BeforeTimeHeaderRenderEventArgs.FromCell(t);
+                BeforeTimeHeaderRenderEventArgs args = BeforeTimeHeaderRenderEventArgs.FromCell(cell);
 #pragma warning restore 618
                 // Visibility defaults to the business-hours rule and the handler may change it.
                 // Hidden cells are left out of the row entirely, not just flagged.
-                args.Visible = IncludeCell(t.Start, t.End);
+                args.Visible = IncludeCell(cell.Start, cell.End);
 
                 _scheduler.DoBeforeTimeHeaderRender(args);
                 if (args.Visible)
-                    _timeline.Add(t);
+                    _timeline.Add(cell);
             }
 
         }

@@ -12,8 +12,7 @@ namespace DayPilot.Web.Ui.Data
 
         internal void Add(string field)
         {
-            SortExpressionField inst = new SortExpressionField(field);
-            fields.Add(inst);
+            fields.Add(new SortExpressionField(field));
         }
 
         /// <summary>
