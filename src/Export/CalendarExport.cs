@@ -54,11 +54,11 @@ namespace DayPilot.Web.Ui.Export
 
             int count = _calendar.ViewType == ViewTypeEnum.Day ? 1 : _calendar.HeaderLevels;
             int firstWidth = GetColumnWidth(0);
-            int firstHeight = _calendar.HourWidth;
+            int hourWidth = _calendar.HourWidth;
 
             int y = 0;
 
-            int xpx = column*firstWidth + firstHeight;
+            int xpx = column*firstWidth + hourWidth;
             int ypx = y + count * (_calendar.HeaderHeight + 1);
 
             Rectangle rHeader = new Rectangle(xpx, ypx, width, height);
@@ -235,13 +235,13 @@ namespace DayPilot.Web.Ui.Export
 
         private void DrawEventAllDayRow(Graphics g, EventPart e)
         {
-            int verticalMargin = 2;
+            int horizontalMargin = 2;
             ProcessedEvent ev = (ProcessedEvent) e.Ev;
 
             int count = _calendar.ViewType == ViewTypeEnum.Day ? 1 : _calendar.HeaderLevels;
 
-            int left = GetColumnStartPx(e.ColStart) + _calendar.HourWidth + verticalMargin;
-            int evWidth = GetColumnStartPx(e.ColWidth) - 2*verticalMargin;
+            int left = GetColumnStartPx(e.ColStart) + _calendar.HourWidth + horizontalMargin;
+            int evWidth = GetColumnStartPx(e.ColWidth) - 2*horizontalMargin;
             int top = 1 + count*(_calendar.HeaderHeight + 1) + 2 + e.Line*(_calendar.AllDayEventHeight + 2);
             int evHeight = _calendar.AllDayEventHeight - 1;
 
@@ -306,12 +306,12 @@ namespace DayPilot.Web.Ui.Export
             int start = _calendar.ViewType != ViewTypeEnum.Resources ? column : GetStartColumn(column, level);
             int end = _calendar.ViewType != ViewTypeEnum.Resources ? column : GetEndColumn(column, level);
 
-            int firstHeight = _calendar.HourWidth;
+            int hourWidth = _calendar.HourWidth;
             int currentHeight = _calendar.HeaderHeight + 1;
             int currentWidth = 0;
             int borderTopHeight = 1;
 
-            int x = firstHeight;
+            int x = hourWidth;
             for (int c = 0; c < start; c++)
             {
                 x += GetColumnWidth(c);
@@ -380,16 +380,16 @@ namespace DayPilot.Web.Ui.Export
                 new SolidBrush(_calendar.HourFontColor), rHour,
                 new StringFormat { Alignment = StringAlignment.Far });
 
-            string illuminator = null;
+            string suffix = null;
             if (Hour.DetectTimeFormat(_calendar.TimeFormat) == TimeFormat.Clock24Hours)
-                illuminator = "00";
+                suffix = "00";
             else if (am)
-                illuminator = "AM";
+                suffix = "AM";
             else 
-                illuminator = "PM";
+                suffix = "PM";
 
             g.DrawString(
-                illuminator,
+                suffix,
                 new Font(_calendar.HourFontFamily, 7),
                 new SolidBrush(_calendar.HourFontColor), rMinutes,
                 new StringFormat { Alignment = StringAlignment.Far });
@@ -423,7 +423,7 @@ namespace DayPilot.Web.Ui.Export
             int height = GetHeight();
 
             int totalHeaderHeight = TotalHeaderHeight;
-            int firstHeight = _calendar.HourWidth;
+            int hourWidth = _calendar.HourWidth;
 
             Bitmap bitmap = new Bitmap(width, height);
             Graphics g = Graphics.FromImage(bitmap);
@@ -543,7 +543,7 @@ namespace DayPilot.Web.Ui.Export
             // there wil be 1px missing (+1 in cell height) but the output is more correct
             g.DrawLine(new Pen(_calendar.BorderColor, 1), 0, headerHeight, width - 1, headerHeight);
 
-            g.DrawLine(new Pen(_calendar.BorderColor, 1), firstHeight, 0, firstHeight, height - 1);
+            g.DrawLine(new Pen(_calendar.BorderColor, 1), hourWidth, 0, hourWidth, height - 1);
 
             // border
             g.DrawRectangle(new Pen(_calendar.BorderColor, 1), 0, 0, width - 1, height - 1);
@@ -739,12 +739,10 @@ namespace DayPilot.Web.Ui.Export
 
         ProcessedEvent GetProcessedEvent(DayPilot.Web.Ui.Data.Event e)
         {
-            BeforeEventRenderEventArgs x = new BeforeEventRenderEventArgs(e, _calendar.TagFields, _calendar.ServerTagFields);
-            x.BackgroundColor = ColorTranslator.ToHtml(_calendar.AllDayEventBackColor);
-            x.InnerHTML = e.Text;
-            x.ToolTip = e.Text;
-
-            BeforeEventRenderEventArgs eva = x;
+            BeforeEventRenderEventArgs eva = new BeforeEventRenderEventArgs(e, _calendar.TagFields, _calendar.ServerTagFields);
+            eva.BackgroundColor = ColorTranslator.ToHtml(_calendar.AllDayEventBackColor);
+            eva.InnerHTML = e.Text;
+            eva.ToolTip = e.Text;
 
             if (_calendar.ContextMenu != null)
             {
@@ -896,13 +894,13 @@ namespace DayPilot.Web.Ui.Export
 
             row.Events.Sort(new EventComparer());
 
-            int k = 0;
+            int rowIndex = 0;
             foreach (DayPilot.Web.Ui.Data.Event ev in row.Events)
             {
                 int start = row.GetStartColumn(ev);
                 int width = row.GetWidth(ev);
 
-                row.PutIntoLine(ev, start, width, k);
+                row.PutIntoLine(ev, start, width, rowIndex);
             }
 
         }
@@ -1021,11 +1019,11 @@ namespace DayPilot.Web.Ui.Export
                 if (first > second)
                     throw new ArgumentException("first must not be greater than second");
                 int days = 0;
-                DateTime foo = first.Date;
-                DateTime bar = second.Date;
-                while (foo < bar)
+                DateTime dt1 = first.Date;
+                DateTime dt2 = second.Date;
+                while (dt1 < dt2)
                 {
-                    foo = foo.AddDays(1);
+                    dt1 = dt1.AddDays(1);
                     days++;
                 }
                 return days;
@@ -1061,9 +1059,7 @@ namespace DayPilot.Web.Ui.Export
 
             internal int GetStartColumn(DayPilot.Web.Ui.Data.Event ev)
             {
-                DateTime ps = GetPartStart(ev);
-
-                return DaysDiff(Start, ps);
+                return DaysDiff(Start, GetPartStart(ev));
             }
             
             internal int GetWidth(DayPilot.Web.Ui.Data.Event ev)

@@ -45,11 +45,11 @@ namespace DayPilot.Web.Ui.Export
             // Inset by 1 px so the cell border stays visible around the header strip.
             g.FillRectangle(headerBackBrush, cellStart + 1, top + 1, width - 2, _calendar.CellHeaderHeight);
 
-            Rectangle m = new Rectangle(cellStart, top, width, _calendar.CellHeaderHeight);
+            Rectangle headerRect = new Rectangle(cellStart, top, width, _calendar.CellHeaderHeight);
 			StringFormat sf = new StringFormat { Alignment = StringAlignment.Far };
 			string text = (string)cell["HeaderText"];
             Brush brush = new SolidBrush(_calendar.HeaderFontColor);
-            g.DrawString(text, FontSizeParser.Parse(_calendar.HeaderFontFamily, _calendar.HeaderFontSize), brush, m, sf);
+            g.DrawString(text, FontSizeParser.Parse(_calendar.HeaderFontFamily, _calendar.HeaderFontSize), brush, headerRect, sf);
         }
 
         void DrawCells(Graphics g)
@@ -184,24 +184,23 @@ namespace DayPilot.Web.Ui.Export
 
         void DrawEventsCells(Graphics g)
         {
-            int date = 0;
-            // _cellEvents is indexed by column first, so "row" holds one column's cells, "date" is
-            // the column index and "index" is the row index.
-            foreach (List<Cell> row in _cellEvents)
+            int columnIndex = 0;
+            // _cellEvents is indexed by column first, so "column" holds one column's cells.
+            foreach (List<Cell> column in _cellEvents)
             {
-                int index = 0;
-                foreach (Cell c in row)
+                int rowIndex = 0;
+                foreach (Cell c in column)
                 {
-                    Image cellImage = GetCellEvents(c, date);
+                    Image cellImage = GetCellEvents(c, columnIndex);
 
-                    int x = GetCellStart(date);
-                    int y = GetRowTop(index);
+                    int x = GetCellStart(columnIndex);
+                    int y = GetRowTop(rowIndex);
                     g.DrawImage(cellImage, x, y);
                     cellImage.Dispose();
 
-                    index ++;
+                    rowIndex ++;
                 }
-                date ++;
+                columnIndex ++;
             }
 
         }
@@ -437,9 +436,7 @@ namespace DayPilot.Web.Ui.Export
         
             _calendar.OnBeforeEventRender(ea);
 
-            ProcessedEvent pe = new ProcessedEvent { BackColor = ea.BackgroundColor, InnerHtml = ea.InnerHTML, AllDay = e.AllDay, End = e.End, ResourceId = e.ResourceId, Start = e.Start, Sort = e.Sort, Tags = e.Tags, Text = e.Text, Value = e.Value };
-
-            return pe;
+            return new ProcessedEvent { BackColor = ea.BackgroundColor, InnerHtml = ea.InnerHTML, AllDay = e.AllDay, End = e.End, ResourceId = e.ResourceId, Start = e.Start, Sort = e.Sort, Tags = e.Tags, Text = e.Text, Value = e.Value };
         }
 
         int GetRowTop(int index)
