@@ -23,14 +23,14 @@ namespace DayPilot.Web.Ui.Events
             if (arguments.Length < 1)
                 throw new ArgumentException("Expected at least 1 parameter (supplied " + arguments.Length + ").");
 
-            String newDateEncoded = Encoder.UrlDecode(arguments[0]);
+            String newDate = Encoder.UrlDecode(arguments[0]);
 
             // A fixed culture keeps the parse independent of the server's regional settings.
             CultureInfo cultureInfo = new CultureInfo("en-US");
 
             // Needs the sortable pattern, e.g. "2024-03-01T00:00:00"; any other form throws
             // FormatException.
-            startDate = DateTime.ParseExact(newDateEncoded, cultureInfo.DateTimeFormat.SortableDateTimePattern,
+            startDate = DateTime.ParseExact(newDate, cultureInfo.DateTimeFormat.SortableDateTimePattern,
                                             cultureInfo.DateTimeFormat);
 
             if (arguments.Length >= 2)
